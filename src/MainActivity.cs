@@ -8,7 +8,6 @@ using Android.Content.PM;
 using Android.Gms.Common;
 using Android.OS;
 using Android.Runtime;
-using Android.Support.V4.Content;
 using Android.Support.V7.Widget;
 using Android.Util;
 using Android.Views;
@@ -19,26 +18,14 @@ using Plugin.CurrentActivity;
 using Plugin.Permissions;
 using Refractored.XamForms.PullToRefresh.Droid;
 using Rg.Plugins.Popup;
-using IxdeFen.Classes.Utils;
-using IxdeFen.CustomRenderer;
 using IxdeFen.Droid.CustomRenderer;
 using IxdeFen.Droid.Dependencies;
 using IxdeFen.Droid.Dependencies.AndroidUtils;
-using IxdeFen.Droid.Dependencies.Connectivity;
-using IxdeFen.Droid.Dependencies.GAServiceAndroid;
-using IxdeFen.Popups;
-using IxdeFen.Popups.Body;
-using IxdeFen.Push;
+using static IxdeFen.Droid.GAServiceAndroid;
 using IxdeFen.Utils;
-using IxdeFen.Utils.AppObject;
-using IxdeFen.Utils.AppObjects;
 using IxdeFen.Utils.Dependencies;
-using IxdeFen.Utils.Dependencies.ToastNotification;
-using IxdeFen.Utils.Enums;
-using IxdeFen.Utils.Libraries;
 using IxdeFen.Utils.Types;
 using IxdeFen.Utils.Types.Constants;
-using IxdeFen.ViewCell;
 using TinyAccountManager.Droid;
 using Websockets.Droid;
 using Xamarin.Forms;
@@ -47,7 +34,8 @@ using AndroidApp = Android.App.Application;
 
 namespace IxdeFen.Droid
 {
-    [Activity(Theme = "@style/MyTheme", Label = "EBA Akademik Destek", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize, AlwaysRetainTaskState = true, LaunchMode = LaunchMode.SingleTop)]
+    [Activity(Theme = "@style/MyTheme", Label = "EBA Akademik Destek", MainLauncher = true, ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize, AlwaysRetainTaskState = true, LaunchMode = LaunchMode.SingleTop)]
+    [IntentFilter(new[] { Intent.ActionView }, Categories = new[] { Intent.CategoryDefault, Intent.CategoryBrowsable }, DataScheme = "ebaAkademikDestek")]
     public class MainActivity : FormsAppCompatActivity
     {
         const int RequestLocationId = 0;

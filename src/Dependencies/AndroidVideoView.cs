@@ -1,5 +1,4 @@
 using Android.Content;
-using Android.Media;
 using IxdeFen.Droid.Activity;
 using IxdeFen.Utils.Dependencies;
 using Xamarin.Forms;

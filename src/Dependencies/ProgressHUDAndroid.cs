@@ -2,7 +2,6 @@ using System;
 using AndroidHUD;
 using Xamarin.Forms;
 using IxdeFen.Droid.CustomRenderer;
-using Acr.UserDialogs;
 using IxdeFen.Utils.Dependencies;
 
 [assembly: Xamarin.Forms.Dependency(typeof(IxdeFen.Droid.Dependencies.ProgressHUDAndroid))]

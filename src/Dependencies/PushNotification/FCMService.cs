@@ -2,7 +2,6 @@ using System;
 using Android.App;
 using Android.Content;
 using Android.OS;
-using Android.Support.V4.App;
 using Firebase.Messaging;
 
 namespace IxdeFen.Droid.Dependencies.PushNotification
