@@ -134,7 +134,7 @@ namespace Android.Net
 
 namespace Android.OS
 {
-    public enum BuildVersionCodes { Kitkat = 19, Lollipop = 21, M = 23, O = 26, P = 28 }
+    public enum BuildVersionCodes { Kitkat = 19, P = 28 }
 
     public static class Build
     {
@@ -178,7 +178,7 @@ namespace Android.OS
 namespace Android.Content.PM
 {
     [Flags] public enum ConfigChanges { Orientation = 0x80, ScreenSize = 0x400 }
-    public enum LaunchMode { Multiple, SingleTop, SingleTask, SingleInstance }
+    public enum LaunchMode { Multiple, SingleTop }
     public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
     public enum Permission { Denied = -1, Granted = 0 }
 
@@ -321,7 +321,7 @@ namespace Android.Content
 
     public class Intent : Java.Lang.Object
     {
-        public const string ActionView = "android.intent.action.VIEW", ActionMain = "android.intent.action.MAIN";
+        public const string ActionView = "android.intent.action.VIEW";
         public const string CategoryDefault = "android.intent.category.DEFAULT", CategoryBrowsable = "android.intent.category.BROWSABLE";
         readonly Bundle extras = new Bundle();
 

@@ -68,11 +68,7 @@ namespace Xamarin.Forms.Platform.Android
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => throw new NotSupportedException();
         public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
 
-        public void StartTimer(TimeSpan interval, Func<bool> callback)
-        {
-            Timer timer = null;
-            timer = new Timer(_ => { if (!callback()) timer.Dispose(); }, null, interval, interval);
-        }
+        public void StartTimer(TimeSpan interval, Func<bool> callback) => throw new NotSupportedException();
     }
 
     public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element

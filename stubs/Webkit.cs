@@ -10,7 +10,7 @@ using Android.Runtime;
 namespace Android.Webkit
 {
     public enum CacheModes { Default = -1, NoCache = 2 }
-    public enum ClientError { Unknown = -1, HostLookup = -2, Connect = -6, Timeout = -8 }
+    public enum ClientError { Unknown = -1 }
     public interface IValueCallback { }
 
     [AttributeUsage(AttributeTargets.Method)]

@@ -12,10 +12,12 @@ public class JobTests : AppTest
     [Fact]
     public void LaunchDecodesTheTokenLogsOnAndShowsTheBridgePage()
     {
+        Android.OS.Build.VERSION.SdkInt = Android.OS.BuildVersionCodes.Kitkat;
         Start("mToken=mToken=token%252D1001", "bridgeUrl=http://localhost/bridge");
         Assert.Equal("token-1001", Session.EBAToken);
         Assert.Equal("1001", Session.CurrentUser.UserId);
         Assert.Equal("1.0", Session.VersionNumber);
+        Assert.True(Session.AndroidVersionIsKitKat);
         Assert.Equal("EBA Akademik Destek", Page);
         Assert.Equal("http://localhost/bridge", Host.Activity.WebViewOnScreen.Url);
     }
@@ -120,6 +122,7 @@ public class JobTests : AppTest
     {
         Start();
         var page = (IxdeFen.ViewPages.Common.MainMenuPage)Host.Activity.PageOnScreen;
+        Handle("sdk 19");
         page.WebView.CallJsFunction("refresh");
         page.WebView.InjectJS("a();");
         Saw("JavaScript evaluated: MobileCommunicationEvents('refresh');");

@@ -1,5 +1,7 @@
 using System;
 using Android.Content.PM;
+using Android.Runtime;
+using IxdeFen.Droid.Dependencies;
 using IxdeFen.Utils.Dependencies;
 using Xamarin.Forms;
 using Xunit;
@@ -86,12 +88,15 @@ public class ServiceTests : AppTest
     [Fact]
     public void AnalyticsSendsPageEventAndDimensionHits()
     {
-        var analytics = DependencyService.Get<IGAService>();
-        analytics.Track_App_Page("Giris");
-        analytics.Track_App_Event("Menu", "Open");
-        analytics.Track_App_Dimension(2, "okul");
-        Saw("analytics hit: screen=Giris, type=screenview");
-        Saw("analytics hit: screen=Giris, type=event, category=Menu, action=Open, label=AppEvent");
-        Saw("analytics hit: screen=Giris, type=screenview, dimension2=okul");
+        foreach (var analytics in new IGAService[] { DependencyService.Get<IGAService>(), DependencyService.Get<GADependenciesAndroid>() })
+        {
+            Emulator.Lines.Clear();
+            analytics.Track_App_Page("Giris");
+            analytics.Track_App_Event("Menu", "Open");
+            analytics.Track_App_Dimension(2, "okul");
+            Saw("analytics hit: screen=Giris, type=screenview");
+            Saw("analytics hit: screen=Giris, type=event, category=Menu, action=Open, label=AppEvent");
+            Saw("analytics hit: screen=Giris, type=screenview, dimension2=okul");
+        }
     }
 }
