@@ -179,8 +179,7 @@ namespace Android.App
 
     public class NotificationChannel : Java.Lang.Object
     {
-        public NotificationChannel(string id, string name, NotificationImportance importance) { Id = id; }
-        public string Id { get; }
+        public NotificationChannel(string id, string name, NotificationImportance importance) { }
         public string Description { get; set; }
         public int LightColor { get; set; }
         public void EnableLights(bool lights) { }
@@ -269,7 +268,6 @@ namespace Android.Widget
 
     public class TextView : View
     {
-        public TextView() { }
         public TextView(Context context) : base(context) { }
         public string Text { get; set; }
     }
