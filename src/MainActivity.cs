@@ -227,13 +227,17 @@ namespace IxdeFen.Droid
                 }
                 catch (Exception)
                 {
-
+                    Log.Error("Error:", "Invalid mToken");
                 }
             }
         }
         protected override void OnNewIntent(Intent intent)
         {
-            ebaSSOLogin(intent?.DataString);
+            base.OnNewIntent(intent);
+            Intent = intent;
+            Session.QrCode = intent?.GetStringExtra("qrcode") ?? Session.QrCode;
+            Session.BridgeUrl = intent?.GetStringExtra("bridgeUrl") ?? Session.BridgeUrl;
+            ebaSSOLogin(intent?.DataString ?? intent?.GetStringExtra("mToken"));
         }
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
@@ -277,7 +281,7 @@ namespace IxdeFen.Droid
 
         public override void OnBackPressed()
         {
-            if (Popup.SendBackPressed(base.OnBackPressed))
+            if (!Popup.SendBackPressed())
             {
                 try
                 {

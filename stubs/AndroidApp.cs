@@ -199,6 +199,7 @@ namespace Android.App
 namespace Android.Views
 {
     public enum SurfaceOrientation { Rotation0, Rotation90, Rotation180, Rotation270 }
+    public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
 
     public interface IMenuItem { int ItemId { get; } }
     public interface IWindowManager { Display DefaultDisplay { get; } }
@@ -216,10 +217,19 @@ namespace Android.Views
 
     public class View : Java.Lang.Object
     {
+        ViewStates visibility;
+
         public View() { }
         public View(Context context) { Context = context; }
 
         public Context Context { get; }
+
+        /// <summary>Only the main thread may change a view, as on a device.</summary>
+        public ViewStates Visibility
+        {
+            get => visibility;
+            set => visibility = MainThread.IsInvokeRequired ? throw new InvalidOperationException("CalledFromWrongThreadException: only the main thread may touch its views") : value;
+        }
         public int Id { get; set; }
         public virtual View FindViewById(int id) => Id == id ? this : null;
         public void SetBackgroundResource(int resid) => Resources.File(resid, "Drawable");

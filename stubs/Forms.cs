@@ -88,7 +88,7 @@ namespace Xamarin.Forms.Platform.Android
         public WebView Element { get; private set; }
         public global::Android.Webkit.WebView Control { get; private set; }
 
-        /// <summary>Creates the native web view; the element's page loads once the renderer is set up.</summary>
+        /// <summary>Creates the native web view; the element's page loads once the renderer is set up, and the view follows its visibility.</summary>
         protected virtual void OnElementChanged(ElementChangedEventArgs<WebView> e)
         {
             Control ??= new global::Android.Webkit.WebView(Forms.Context);
@@ -99,6 +99,11 @@ namespace Xamarin.Forms.Platform.Android
             var old = Element;
             Element = element;
             OnElementChanged(new ElementChangedEventArgs<WebView>(old, element));
+            element.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == VisualElement.IsVisibleProperty.PropertyName)
+                    Control.Visibility = element.IsVisible ? global::Android.Views.ViewStates.Visible : global::Android.Views.ViewStates.Gone;
+            };
             if (element.Source is UrlWebViewSource source)
                 Control.LoadUrl(source.Url);
         }

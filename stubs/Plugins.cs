@@ -57,8 +57,12 @@ namespace Rg.Plugins.Popup
     {
         public static void Init(Context context, Bundle bundle) { }
 
-        /// <summary>This app opens no popup: the back key is left to the caller.</summary>
-        public static bool SendBackPressed(Action backPressedHandler = null) => true;
+        /// <summary>This app opens no popup: the back key goes to the handler, and false says that no popup took it.</summary>
+        public static bool SendBackPressed(Action backPressedHandler = null)
+        {
+            backPressedHandler?.Invoke();
+            return false;
+        }
     }
 }
 

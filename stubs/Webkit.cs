@@ -47,7 +47,6 @@ namespace Android.Webkit
     {
         readonly Dictionary<string, Java.Lang.Object> interfaces = new Dictionary<string, Java.Lang.Object>();
         WebViewClient client;
-        int loads;
 
         public WebView(Context context) : base(context) { }
 
@@ -69,16 +68,14 @@ namespace Android.Webkit
                 return;
             }
             Url = url;
-            loads++;
             Emulator.Show("URL loaded: " + url);
             client?.OnPageFinished(this, url);
         }
 
-        /// <summary>The page follows a link: the client decides, and the link loads unless it took over or loaded another page.</summary>
+        /// <summary>The page follows a link: it loads unless the client takes it over.</summary>
         public void FollowLink(string url)
         {
-            var before = loads;
-            if (!(client?.ShouldOverrideUrlLoading(this, url) ?? false) && loads == before)
+            if (!(client?.ShouldOverrideUrlLoading(this, url) ?? false))
                 LoadUrl(url);
         }
 

@@ -51,6 +51,11 @@ public class JobTests : AppTest
         Assert.False(Session.IsLogon);
         Handle("open ebaAkademikDestek://?mToken=token-1002&x=1");
         Assert.Equal("1002", Session.CurrentUser.UserId);
+        Handle("pause");
+        Host.Activity.PerformNewIntent(new Android.Content.Intent().PutExtra("mToken", "mToken=token-1001").PutExtra("qrcode", "exam=4"));
+        Handle("resume");
+        Assert.Equal("1001", Session.CurrentUser.UserId);
+        Assert.Equal("Ödev", Page);
     }
 
     [Fact]
@@ -93,6 +98,10 @@ public class JobTests : AppTest
         Handle("js showPreloader", "js hidePreloader");
         Saw("dialog shown: SolratroCustomProgressDialog");
         Saw("dialog dismissed: SolratroCustomProgressDialog");
+        var page = (IxdeFen.ViewPages.Common.MainMenuPage)Host.Activity.PageOnScreen;
+        page.WebView.IsVisible = false;
+        Handle("js pageLoadComplete");
+        Assert.True(page.WebView.IsVisible);
         Handle("js showToastMessage Selam", "js openLink https://localhost/a", "js videoIsFullscreen true", "js videoIsFullscreen false");
         Saw("toast shown: Selam");
         Saw("intent sent: android.intent.action.VIEW https://localhost/a");

@@ -25,7 +25,7 @@ namespace IxdeFen.Droid.CustomRenderer
         [Java.Interop.Export()]
         public void continueAdes()
         {
-            Session.LoadStudentDashboardPage();
+            Device.BeginInvokeOnMainThread(() => Session.LoadStudentDashboardPage());
         }
         internal ContentSystemJavascriptInterface(
    CookieWebView  cookieWebView  ,Android.Webkit.WebView webView)
@@ -63,7 +63,7 @@ namespace IxdeFen.Droid.CustomRenderer
         [Java.Interop.Export()]
         public void pageLoadComplete()
         {
-            _cookieWebView.IsVisible = true;
+            Device.BeginInvokeOnMainThread(() => _cookieWebView.IsVisible = true);
             DependencyService.Get<IProgressHUD>().Dismiss();
         }
 
@@ -110,7 +110,7 @@ namespace IxdeFen.Droid.CustomRenderer
                 await navPage.PopAsync();
             });
 
-            GasConnect.Track_App_Exception(_cookieWebView.NavigateUrl + "@userid=" + Session.CurrentUser.UserId + "@schoolid=" + Session.CurrentUser.SchoolID + "@statusCode=200@page=" + Session.CurrentPageName + "@exceptionMessage=serverError" + "@time=" + DateTime.Now.ToString() + "@", true);
+            GasConnect.Track_App_Exception(_cookieWebView.NavigateUrl + "@userid=" + Session.CurrentUser.UserId + "@schoolid=" + Session.CurrentUser.SchoolID + "@statusCode=200@page=" + Session.CurrentPageName + "@exceptionMessage=systemError" + "@time=" + DateTime.Now.ToString() + "@", true);
 
         }
 

@@ -27,7 +27,7 @@ namespace IxdeFen.Droid.CustomRenderer
                 url == "https://www.turkiye.gov.tr/" )
             {
                 view.LoadUrl("https://giris.eba.gov.tr/EBA_GIRIS/adestek.jsp");
-                return false;
+                return true;
             }
             else
                 return false;

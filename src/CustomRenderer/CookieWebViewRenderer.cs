@@ -62,7 +62,7 @@ namespace IxdeFen.Droid.CustomRenderer
 
                     CookieWebView.BackButtonPressed -= CookieWebView_BackButtonPressed;
                     CookieWebView.CallJsFunctionHandler -= CookieWebView_CallJSFunctionHandler;
-                    
+                    CookieWebView.InjectJSHandler -= CookieWebView_InjectJSHandler;
                     CookieWebView.DestroyHandler -= CookieWebView_DestroyHandler;
 
                    

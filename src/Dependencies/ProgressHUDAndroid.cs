@@ -17,6 +17,7 @@ namespace IxdeFen.Droid.Dependencies
         {
             try
             {
+                handler?.RemoveCallbacks(action);
                 handler = new Android.OS.Handler();
                 action = Callback;
                 if (_dialog != null)
