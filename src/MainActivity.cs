@@ -89,10 +89,6 @@ namespace IxdeFen.Droid
             }
             CrossCurrentActivity.Current.Init(this, bundle);
             var bridgeUrl = Intent.GetStringExtra("bridgeUrl");
-            if (bridgeUrl == null)
-            {
-                bridgeUrl = null;
-            }
             if (bridgeUrl != null)
             {
                 if (Session.Client == null)
@@ -100,10 +96,6 @@ namespace IxdeFen.Droid
                 Session.BridgeUrl = bridgeUrl;
             }
             var qrCode = Intent.GetStringExtra("qrcode");
-            if (qrCode == null)
-            {
-                qrCode = null;
-            }
             if (qrCode != null)
             {
                 new Session();
@@ -111,16 +103,11 @@ namespace IxdeFen.Droid
             }
 
             var mToken = Intent.GetStringExtra("mToken");
-            if (mToken == null)
-            {
-                mToken = null;
-            }
             if (mToken != null)
             {
                 try
                 {
-                    string accessToken1 = mToken.Split("=")[1];
-                    var accessToken = WebUtility.UrlDecode(accessToken1);
+                    var accessToken = WebUtility.UrlDecode(mToken.Split("=")[1]);
                     while (accessToken != WebUtility.UrlDecode(accessToken))
                         accessToken = WebUtility.UrlDecode(accessToken);
 
@@ -215,8 +202,7 @@ namespace IxdeFen.Droid
                     string[] url = data.Replace("ebaAkademikDestek://?", "").Split('&');
                     if (url.Length > 0)
                     {
-                        string accessToken1 = url[0].Split("=")[1];
-                        var accessToken = WebUtility.UrlDecode(accessToken1);
+                        var accessToken = WebUtility.UrlDecode(url[0].Split("=")[1]);
                         while (accessToken != WebUtility.UrlDecode(accessToken))
                             accessToken = WebUtility.UrlDecode(accessToken);
 
