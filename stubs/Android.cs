@@ -134,7 +134,7 @@ namespace Android.Net
 
 namespace Android.OS
 {
-    public enum BuildVersionCodes { Kitkat = 19, P = 28 }
+    public enum BuildVersionCodes { Kitkat = 19, O = 26, P = 28 }
 
     public static class Build
     {

@@ -181,11 +181,11 @@ namespace IxdeFen.Droid.CustomRenderer
         {
             if (isFullscreen == "true")
             {
-                ((_control.Context as FormsAppCompatActivity) as Android.App.Activity).RequestedOrientation = ScreenOrientation.Unspecified;
+                (_control.Context as FormsAppCompatActivity).RequestedOrientation = ScreenOrientation.Unspecified;
             }
             else
             {
-                 ((_control.Context as FormsAppCompatActivity) as Android.App.Activity).RequestedOrientation = ScreenOrientation.Portrait;
+                 (_control.Context as FormsAppCompatActivity).RequestedOrientation = ScreenOrientation.Portrait;
             }
         }
     }

@@ -67,7 +67,7 @@ namespace IxdeFen.Droid.CustomRenderer
 
                    
                     Control.StopLoading();
-                    (Control as Android.Views.ViewGroup).RemoveAllViews();
+                    Control.RemoveAllViews();
                     Control.Destroy();
 
                 }
@@ -89,7 +89,7 @@ namespace IxdeFen.Droid.CustomRenderer
             {
                 var action = "MobileCommunicationEvents('" + sender?.ToString() + "');";
 
-                if ((int)Android.OS.Build.VERSION.SdkInt >= 19)
+                if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat)
                     Control.EvaluateJavascript(action, null);
                 else
                     Control.LoadUrl("javascript:" + action);
@@ -100,7 +100,7 @@ namespace IxdeFen.Droid.CustomRenderer
         {
             if (Control != null)
             {
-                if ((int)Android.OS.Build.VERSION.SdkInt >= 19)
+                if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat)
                     Control.EvaluateJavascript(sender as string, null);
                 else
                     Control.LoadUrl("javascript:" + (sender as string));
@@ -113,7 +113,7 @@ namespace IxdeFen.Droid.CustomRenderer
             {
                 if (((NavigationPage)((MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Detail).CurrentPage.Title == "Ödev")
                 {
-                    if ((int)Android.OS.Build.VERSION.SdkInt >= 19)
+                    if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat)
                         Control.EvaluateJavascript("MobileCommunicationEvents('closeExam');", null);
                     else
                         Control.LoadUrl("javascript:MobileCommunicationEvents('closeExam');");
@@ -130,7 +130,7 @@ namespace IxdeFen.Droid.CustomRenderer
                         if (this.Control != null)
                         {
                             Control.StopLoading();
-                            (Control as Android.Views.ViewGroup).RemoveAllViews();
+                            Control.RemoveAllViews();
                             Control.Destroy();
                         }
                     }

@@ -66,7 +66,7 @@ namespace IxdeFen.Droid.Dependencies.PushNotification
         private void SendNotification(string message, string notificationType, string resourceId, string link)
         {
             //Create an intent for the main entry point into our app.
-            if ((int)Build.VERSION.SdkInt < 26)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.O)
             {
 
                 var intent = new Intent(this, typeof(MainActivity));
@@ -104,7 +104,7 @@ namespace IxdeFen.Droid.Dependencies.PushNotification
                     .SetContentInfo("EBA Akademik Destek")
                     .SetChannelId(NOTIFICATION_CHANNEL_ID);
 
-                if((int)Build.VERSION.SdkInt >= 26)
+                if(Build.VERSION.SdkInt >= BuildVersionCodes.O)
                 {
                     var channell = new NotificationChannel(NOTIFICATION_CHANNEL_ID, "Notification Channel", NotificationImportance.Default);
                     channell.Description = "EBA Akademik Destek";
